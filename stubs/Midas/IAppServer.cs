@@ -1,0 +1,24 @@
+// Stand-in for IAppServer of the Midas type library (Delphi's midas.dll, imported as an
+// interop assembly on Windows). No registry serves it; it holds only the seven members
+// that KNmRcomn implements, with the same signatures.
+using System;
+
+namespace Midas
+{
+    public interface IAppServer
+    {
+        Object AS_ApplyUpdates(string ProviderName, Object Delta, int MaxErrors, out int ErrorCount, ref Object OwnerData);
+
+        Object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref Object Params, ref Object OwnerData);
+
+        Object AS_DataRequest(string ProviderName, Object Data);
+
+        Object AS_GetProviderNames();
+
+        Object AS_GetParams(string ProviderName, ref Object OwnerData);
+
+        Object AS_RowRequest(string ProviderName, Object Row, int RequestType, ref Object OwnerData);
+
+        void AS_Execute(string ProviderName, string CommandText, ref Object Params, ref Object OwnerData);
+    }
+}
