@@ -606,6 +606,7 @@ namespace ComAppServerBridge.ServiceReference
         Object AS_DataRequest(string ProviderName, Object[] Data);
 
         [OperationContract(Action = "http://kactus/IKNmRcomnWCF/AS_GetProviderNames", ReplyAction = "http://kactus/IKNmRcomnWCF/AS_GetProviderNamesResponse")]
+        [ServiceKnownType(typeof(object[]))]
         Object AS_GetProviderNames();
 
         [OperationContract(Action = "http://kactus/IKNmRcomnWCF/AS_GetParams", ReplyAction = "http://kactus/IKNmRcomnWCF/AS_GetParamsResponse")]
