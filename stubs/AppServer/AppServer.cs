@@ -11,7 +11,8 @@ using KactusDiscovery;
 
 namespace KactusAppServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    //Mono envia un FaultException como falla interna: con el detalle incluido la falla conserva su mensaje
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServer : IAppServerService
     {
         private static readonly Dictionary<string, List<object>> Proveedores = new Dictionary<string, List<object>>();
