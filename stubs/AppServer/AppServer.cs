@@ -31,7 +31,7 @@ namespace KactusAppServer
         public static void Main(string[] args)
         {
             ServiceHost serviceHost = Abrir(args[0], args[1]);
-            Console.WriteLine("Servidor de aplicaciones en net.tcp://" + args[0] + "/" + args[1] + " (Enter para terminar)");
+            Console.WriteLine("Servidor de aplicaciones en " + serviceHost.Description.Endpoints[0].Address + " (Enter para terminar)");
             Console.ReadLine();
             serviceHost.Close();
         }
