@@ -62,11 +62,11 @@ namespace KNmRcomnBD
                 Object Valor = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return ((Valor == null) ? DBNull.Value : Valor);
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                //El servidor pudo aplicar el Delta: se reconecta pero no se reenvia
                 InicializaServer();
-                Object Valor = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ((Valor == null) ? DBNull.Value : Valor);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -286,13 +286,13 @@ namespace KNmRcomnBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return (0);
+                return (1);
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return (0);
+                return (1);
             }
             catch (Exception ex)
             {
@@ -499,17 +499,11 @@ namespace KNmRcomnBD
 
                 return (resultado);
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                //El servidor pudo ejecutar la sentencia: se reconecta pero no se reenvia
                 InicializaServer();
-
-                object[] pDataIN1 = (object[])pDataIN;
-
-                int resultado = com.EjecutarSQL(pDataIN1, out object[] pDataOut, out pStError);
-
-                pDataOUT = pDataOut;
-
-                return (resultado);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -47,6 +47,10 @@ namespace KactusFramework.Tests
 
             Assert.Equal(1, kactus.ProgramLogin(new object[] { "" }, out dataOut, out txtError));
             Assert.Equal("Usuario vacio: acceso denegado", txtError);
+
+            servidor.Close();
+            servidor = AppServer.Abrir(direccion, "Kactus");
+            Assert.Equal(1, kactus.ProgramLogin(new object[] { "ana" }, out dataOut, out txtError));
         }
 
         [Fact]
