@@ -8,7 +8,7 @@ namespace KNmRcomnBD
     public interface IKNmRcomn
     {
         //Set_Appserver
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
 
         //ProgramLogin
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);

@@ -20,8 +20,8 @@ namespace KNmRcomnBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
 
         public KNmRcomn()
         {
@@ -30,7 +30,7 @@ namespace KNmRcomnBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
@@ -553,11 +553,11 @@ namespace KNmRcomnBD
 
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<ComAppServerBridge.ServiceReference.IAppServerService>(valueA, valueB).Channel;
+            g_servidor = servidor;
+            g_servicio = servicio;
+            com = new ServiceWrapper<ComAppServerBridge.ServiceReference.IAppServerService>(servidor, servicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

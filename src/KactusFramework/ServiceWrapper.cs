@@ -6,15 +6,15 @@ using System.ServiceModel.Description;
 
 namespace KactusDiscovery
 {
-    //Canal WCF net.tcp (con sesion) hacia el servicio valueB del servidor de aplicaciones valueA (host o host:puerto)
+    //Canal WCF net.tcp (con sesion) hacia el servicio del servidor de aplicaciones (host o host:puerto)
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + servidor + "/" + servicio));
 
             TiposConocidos.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
