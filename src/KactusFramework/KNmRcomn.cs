@@ -557,7 +557,7 @@ namespace KNmRcomnBD
         {
             g_servidor = servidor;
             g_servicio = servicio;
-            com = new ServiceWrapper<ComAppServerBridge.ServiceReference.IAppServerService>(servidor, servicio).Channel;
+            com = new ServiceWrapper<IAppServerService>(servidor, servicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -574,7 +574,7 @@ namespace KNmRcomnBD
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
