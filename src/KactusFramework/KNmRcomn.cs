@@ -391,9 +391,7 @@ namespace KNmRcomnBD
         {
             try
             {
-                object[] pArrPrograma1 = (object[])pArrPrograma;
-
-                com.BuscarPathProgramaArreglo(pArrPrograma1, pStParams, pStTipUsua, pStCodUsua, out object[] Dataout);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out object[] Dataout);
 
                 pDataOUT = Dataout;
 
@@ -421,11 +419,7 @@ namespace KNmRcomnBD
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIN;
-
-                int resultado = com.GenerarRMT(pDataIN1);
-
-                return (resultado);
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -449,9 +443,7 @@ namespace KNmRcomnBD
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIN;
-
-                com.AsignaEmpresa(pDataIN1);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -476,9 +468,7 @@ namespace KNmRcomnBD
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIN;
-
-                int resultado = com.EjecutarSQL(pDataIN1, out object[] pDataOut, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out object[] pDataOut, out pStError);
 
                 pDataOUT = pDataOut;
 
@@ -491,9 +481,7 @@ namespace KNmRcomnBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] pDataIN1 = (object[])pDataIN;
-
-                int resultado = com.EjecutarSQL(pDataIN1, out object[] pDataOut, out pStError);
+                int resultado = com.EjecutarSQL((object[])pDataIN, out object[] pDataOut, out pStError);
 
                 pDataOUT = pDataOut;
 
@@ -518,9 +506,7 @@ namespace KNmRcomnBD
         {
             try
             {
-                object[] pDataIN1 = (object[])pDataIn;
-
-                int resultado = com.GenericMethod(pDataIN1, out object[] pDataOUT, out pStError);
+                int resultado = com.GenericMethod((object[])pDataIn, out object[] pDataOUT, out pStError);
 
                 pDataOut = pDataOUT;
 
